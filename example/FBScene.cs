@@ -39,7 +39,6 @@ public static class FBScene {
         director.scoreText = Text("Score", viewport);
         director.scoreText.text = "0";
         director.scoreText.renderer.enabled = false;
-        director.livesTextMesh = Text("Lives", viewport);
 
         director.gameover = Child("Gameover", viewport);
         director.gameover.gameObject.AddComponent<Animator>();
@@ -60,6 +59,7 @@ public static class FBScene {
 
         FBReborn reborn = director.reborn = Child("Reborn", viewport).gameObject.AddComponent<FBReborn>();
         reborn.timeTextMesh = Text("RebornTime", reborn.transform);
+        director.livesTextMesh = Text("Lives", reborn.transform);
         reborn.buttons = Child("RebornButtons", reborn.transform).gameObject.AddComponent<CMHideShow>();
         Button("Yes", reborn.buttons.transform, reborn.gameObject);
         Button("No", reborn.buttons.transform, reborn.gameObject);

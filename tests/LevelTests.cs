@@ -89,7 +89,7 @@ public class LevelTests : GameTest {
         Host.Start();
         float start = director.viewport.position.x;
         Play("tap");
-        Assert.Equal("[screen] Score: 0 | Lives: 0", Host.Screen());
+        Assert.Equal("[screen] Score: 0", Host.Screen());
         Assert.Contains("[admob] banner hidden", log.ToString());
         Assert.True(director.bird.rigidbody2D.velocity.y > 7);
         Play("wait 3");
@@ -99,7 +99,7 @@ public class LevelTests : GameTest {
         Assert.Equal(start + 10, pipe.transform.position.x, 3);
         Assert.InRange(pipe.transform.position.y, -1f, 3.5f);
         Assert.Equal(2, Count("Generate Pipe"));
-        Assert.Equal("[screen] Score: 1 | Lives: 0", Host.Screen());
+        Assert.Equal("[screen] Score: 1", Host.Screen());
         Assert.True(director.audioScore.isPlaying);
     }
 
@@ -135,11 +135,11 @@ public class LevelTests : GameTest {
         Assert.Contains("[admob] banner shown", log.ToString());
         Assert.InRange(director.cover.alpha, 0.5f, 0.8f);
         Assert.Equal(score, PlayerPrefs.GetInt("highestScore").ToString());
-        Assert.Equal("[screen] Lives: 0", Host.Screen());
+        Assert.Equal("[screen] ", Host.Screen());
         Play("tap");
         Play("wait 6");
         Assert.Equal(0, director.cover.alpha);
-        Assert.Equal("[screen] Lives: 0 | Board: score " + score + ", best " + score + ", new record, buttons rate facebook share", Host.Screen());
+        Assert.Equal("[screen] Board: score " + score + ", best " + score + ", new record, buttons rate facebook share", Host.Screen());
         Play("tap");
         Assert.Equal("[screen] Number of Plays: 2 | Highest Score: " + score, Host.Screen());
     }
@@ -154,7 +154,7 @@ public class LevelTests : GameTest {
                 director.PassPipe();
             }
             Play("hit", "wait 5");
-            Assert.Equal("[screen] Lives: 0 | Board: score " + score + ", best 100" + (medal == null ? "" : ", " + medal) + ", buttons rate facebook share", Host.Screen());
+            Assert.Equal("[screen] Board: score " + score + ", best 100" + (medal == null ? "" : ", " + medal) + ", buttons rate facebook share", Host.Screen());
             Assert.Equal(medal != null, director.medalStar.GetComponent<SpriteRenderer>().enabled);
         }
     }
