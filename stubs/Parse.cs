@@ -64,8 +64,8 @@ namespace Parse {
                 storePath = path;
                 store = new Dictionary<string, List<ParseObject>>();
                 if (path != null && File.Exists(path)) {
-                    var data = JsonSerializer.Deserialize<Dictionary<string, List<Dictionary<string, object>>>>(File.ReadAllText(path));
-                    foreach (var pair in data) {
+                    string json = File.ReadAllText(path);
+                    foreach (KeyValuePair<string, List<Dictionary<string, object>>> pair in JsonSerializer.Deserialize<Dictionary<string, List<Dictionary<string, object>>>>(json)) {
                         store[pair.Key] = pair.Value.ConvertAll(values => new ParseObject(pair.Key, values));
                     }
                 }

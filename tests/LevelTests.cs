@@ -38,8 +38,7 @@ public class LevelTests : GameTest {
         Assert.Contains("[admob] top banner created", log.ToString());
         Assert.Contains("FBGoogleIAB.Init", log.ToString());
         Assert.Contains("CMIdreamskyAndroid.Init: isSucceeded=true", log.ToString());
-        Engine.LoadScene("FBScene");
-        Engine.Frame();
+        Host.Start();
         Assert.Equal("[screen] Number of Plays: 2 | Highest Score: 7", Host.Screen());
     }
 

@@ -59,9 +59,11 @@ namespace UnityEngine {
             }
             frame++;
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-            foreach (GameObject o in objects.ToArray()) {
-                if (o.activeInHierarchy) {
-                    behaviours.AddRange(o.components.FindAll(c => c is MonoBehaviour b && b.enabled).ConvertAll(c => (MonoBehaviour)c));
+            foreach (GameObject o in objects.FindAll(o => o.activeInHierarchy)) {
+                foreach (Component c in o.components) {
+                    if (c is MonoBehaviour behaviour && behaviour.enabled) {
+                        behaviours.Add(behaviour);
+                    }
                 }
             }
             foreach (MonoBehaviour behaviour in behaviours.FindAll(b => !b.isStarted)) {
