@@ -118,17 +118,21 @@ namespace UnityEngine {
         /// Calls the named method, looked up on the target's own class first, then on its bases.
         /// </summary>
         internal static object Call(object target, string name, object value) {
-            MethodInfo method = FindMethod(target.GetType(), name);
-            object[] arguments = method.GetParameters().Length == 0 ? null : new[] { value };
-            return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
+            return Invoke(FindMethod(target.GetType(), name), target, value);
         }
 
         internal static bool Send(object target, string name, object value) {
-            if (FindMethod(target.GetType(), name) == null) {
+            MethodInfo method = FindMethod(target.GetType(), name);
+            if (method == null) {
                 return false;
             }
-            Call(target, name, value);
+            Invoke(method, target, value);
             return true;
+        }
+
+        private static object Invoke(MethodInfo method, object target, object value) {
+            object[] arguments = method.GetParameters().Length == 0 ? null : new[] { value };
+            return method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, arguments, null);
         }
 
         private static MethodInfo FindMethod(Type type, string name) {
