@@ -268,7 +268,9 @@ public class FBLevelDirector : CMLevelDirector {
             
             scoreText.gameObject.renderer.enabled = true;
             
-            admob.HideBanner();
+            if(CMConfig.isAdmobEnabled) {
+                admob.HideBanner();
+            }
             
             ShowMedal(0);
         
@@ -404,7 +406,9 @@ public class FBLevelDirector : CMLevelDirector {
         isGameRunning = true;
         isBirdAlive = true;
         
-        admob.HideBanner();
+        if(CMConfig.isAdmobEnabled) {
+            admob.HideBanner();
+        }
         
         yield return null;
     }

@@ -54,6 +54,16 @@ public class RebornTests : GameTest {
     }
 
     [Fact]
+    public void WithAdmobOffPlayStartsAndTheBirdRevivesWithoutABanner() {
+        CMConfig.isAdmobEnabled = false;
+        PlayerPrefs.SetInt("lives", 1);
+        Die();
+        Play("tap yes");
+        Assert.Equal("[screen] Score: 0", Host.Screen());
+        Assert.Equal(0, Count("[admob] banner"));
+    }
+
+    [Fact]
     public void AnUnpaidGooglePlayPurchaseGivesNoLives() {
         Die();
         Play("tap yes");
