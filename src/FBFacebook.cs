@@ -68,10 +68,11 @@ public class FBFacebook : UnityEngine.Object {
         FacebookManager.loginFailedEvent += failed;
 
         // When the session is already valid, no login event fires, so the handlers added above
-        // stay attached.
+        // are detached before the upload.
         Facebook.instance.checkSessionValidityOnServer(isValid => {
             // If FB already authrate, Post image now.
             if (isValid) {
+                done();
                 Upload();
             } else {
                 // Login first
@@ -116,6 +117,7 @@ public class FBFacebook : UnityEngine.Object {
         // without reauthorizing.
         Facebook.instance.getSessionPermissionsOnServer((string s, List<string> items) => {
             if (items.Contains("publish_actions")) {
+                done();
                 PostImage();
             } else {
                 FacebookAndroid.reauthorizeWithPublishPermissions(new string[] { "publish_actions" }, FacebookSessionDefaultAudience.Everyone);

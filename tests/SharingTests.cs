@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
+using Prime31;
+
 public class SharingTests : GameTest {
 
     private static void GameOver() {
@@ -25,6 +27,10 @@ public class SharingTests : GameTest {
         Play("tap facebook", "type again");
         Assert.Equal(1, Count("logged in"));
         Assert.Contains("posted \"again\"", log.ToString());
+        Assert.Null(FacebookManager.sessionOpenedEvent);
+        Assert.Null(FacebookManager.loginFailedEvent);
+        Assert.Null(FacebookManager.reauthorizationSucceededEvent);
+        Assert.Null(FacebookManager.reauthorizationFailedEvent);
         Play("tap");
         Assert.StartsWith("[screen] Number of Plays: 2", Host.Screen());
     }
