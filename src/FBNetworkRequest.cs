@@ -66,7 +66,7 @@ public class FBNetworkRequest : CMNetworkLog {
         while(!t.IsCompleted) {
             yield return null;
         }
-        ParseObject result = t.Result;
+        ParseObject result = t.IsFaulted ? null : t.Result;
         if(result == null) {
             CMDebug.Log("GetAnnouncement: Result is null.");
         } else {

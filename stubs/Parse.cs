@@ -1,6 +1,7 @@
 // Stand-in for the Parse SDK (ParseObject, ParseQuery): the backend is a store in this process. When the
 // environment variable PARSE_DATA names a JSON file ({"ClassName": [{"key": value, ...}, ...]}), the store
-// is read from it at first use and written back after each save.
+// is read from it at first use and written back after each save. While that file can't be read, the backend
+// acts as one that can't be reached: saves and queries come back as failed tasks.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,7 +39,11 @@ namespace Parse {
         }
 
         public Task SaveAsync() {
-            Objects(className).Add(this);
+            try {
+                Objects(className).Add(this);
+            } catch (Exception e) {
+                return Task.FromException(e);
+            }
             Debug.Log("[parse] saved " + this);
             if (storePath != null) {
                 Dictionary<string, List<Dictionary<string, object>>> data = new Dictionary<string, List<Dictionary<string, object>>>();
@@ -61,14 +66,15 @@ namespace Parse {
         internal static List<ParseObject> Objects(string className) {
             string path = Environment.GetEnvironmentVariable("PARSE_DATA");
             if (store == null || path != storePath) {
-                storePath = path;
-                store = new Dictionary<string, List<ParseObject>>();
+                Dictionary<string, List<ParseObject>> loaded = new Dictionary<string, List<ParseObject>>();
                 if (path != null && File.Exists(path)) {
                     string json = File.ReadAllText(path);
                     foreach (KeyValuePair<string, List<Dictionary<string, object>>> pair in JsonSerializer.Deserialize<Dictionary<string, List<Dictionary<string, object>>>>(json)) {
-                        store[pair.Key] = pair.Value.ConvertAll(values => new ParseObject(pair.Key, values));
+                        loaded[pair.Key] = pair.Value.ConvertAll(values => new ParseObject(pair.Key, values));
                     }
                 }
+                storePath = path;
+                store = loaded;
             }
             if (!store.ContainsKey(className)) {
                 store[className] = new List<ParseObject>();
@@ -94,7 +100,11 @@ namespace Parse {
         /// The first saved object of the class whose values equal every constraint, or null.
         /// </summary>
         public Task<T> FirstOrDefaultAsync() {
-            return Task.FromResult((T)ParseObject.Objects(className).Find(o => IsMatch(o)));
+            try {
+                return Task.FromResult((T)ParseObject.Objects(className).Find(o => IsMatch(o)));
+            } catch (Exception e) {
+                return Task.FromException<T>(e);
+            }
         }
 
         private bool IsMatch(ParseObject parseObject) {

@@ -68,6 +68,21 @@ public class NetworkTests : GameTest {
     }
 
     [Fact]
+    public void AFailedAnnouncementQueryGivesNoAnnouncementAndPlayGoesOn() {
+        string path = Path.Combine(Path.GetTempPath(), "parse-data-unreadable.json");
+        File.WriteAllText(path, "not json");
+        Environment.SetEnvironmentVariable("PARSE_DATA", path);
+        try {
+            Host.Start();
+            Play("wait 1", "tap");
+        } finally {
+            Environment.SetEnvironmentVariable("PARSE_DATA", null);
+        }
+        Assert.Contains("GetAnnouncement: Result is null.", log.ToString());
+        Assert.Equal("[screen] Score: 0", Host.Screen());
+    }
+
+    [Fact]
     public void AnAnnouncementShowsOncePerIdAndItsAlertOpensItsUrl() {
         CMConfig.versionName = "announced";
         Announce(("isEnabled", true), ("announcementId", 7), ("messageAlert", "New levels!"), ("alertUrl", "http://example.com/news"), ("messageToast", "Welcome back"));
