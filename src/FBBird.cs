@@ -36,7 +36,7 @@ public class FBBird : CMSprite {
     private void Awake() {
         base.Awake();
 
-        originalLocalPosition = transform.position;
+        originalLocalPosition = transform.localPosition;
     }
 
     private void Start() {
