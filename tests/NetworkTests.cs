@@ -49,17 +49,27 @@ public class NetworkTests : GameTest {
         Assert.Null(Find("FlabbyBirdScore"));
     }
 
-    [Fact]
-    public void TheParseDataFileGivesTheAnnouncementAndKeepsTheRecords() {
-        string path = Path.Combine(Path.GetTempPath(), "parse-data-test.json");
-        File.WriteAllText(path, "{\"FlabbyBirdAnnouncement\": [{\"versionName\": \"FBV-1.1.2-android\", \"isEnabled\": true, \"messageToast\": \"Hello\"}]}");
+    /// <summary>
+    /// Writes the text to a PARSE_DATA file of the given name, starts the game on it and plays the commands.
+    /// </summary>
+    private static string PlayOnParseData(string fileName, string text, params string[] commands) {
+        string path = Path.Combine(Path.GetTempPath(), fileName);
+        File.WriteAllText(path, text);
         Environment.SetEnvironmentVariable("PARSE_DATA", path);
         try {
             Host.Start();
-            Play("wait 1", "tap", "hit");
+            Play(commands);
         } finally {
             Environment.SetEnvironmentVariable("PARSE_DATA", null);
         }
+        return path;
+    }
+
+    [Fact]
+    public void TheParseDataFileGivesTheAnnouncementAndKeepsTheRecords() {
+        string path = PlayOnParseData("parse-data-test.json",
+            "{\"FlabbyBirdAnnouncement\": [{\"versionName\": \"FBV-1.1.2-android\", \"isEnabled\": true, \"messageToast\": \"Hello\"}]}",
+            "wait 1", "tap", "hit");
         Assert.Contains("[toast] Hello", log.ToString());
         JsonElement data = JsonDocument.Parse(File.ReadAllText(path)).RootElement;
         Assert.Equal("Flappy Valentines", data.GetProperty("FlabbyBirdRun")[0].GetProperty("appName").GetString());
@@ -69,15 +79,7 @@ public class NetworkTests : GameTest {
 
     [Fact]
     public void AFailedAnnouncementQueryGivesNoAnnouncementAndPlayGoesOn() {
-        string path = Path.Combine(Path.GetTempPath(), "parse-data-unreadable.json");
-        File.WriteAllText(path, "not json");
-        Environment.SetEnvironmentVariable("PARSE_DATA", path);
-        try {
-            Host.Start();
-            Play("wait 1", "tap");
-        } finally {
-            Environment.SetEnvironmentVariable("PARSE_DATA", null);
-        }
+        PlayOnParseData("parse-data-unreadable.json", "not json", "wait 1", "tap");
         Assert.Contains("GetAnnouncement: Result is null.", log.ToString());
         Assert.Equal("[screen] Score: 0", Host.Screen());
     }
