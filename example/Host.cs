@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
-using P31;
+using Prime31;
 
 /// <summary>
 /// The host's part: loads the scene, delivers the player's commands and tells what the screen shows.

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-using P31;
+using Prime31;
 
 public class CMUtil {
 

@@ -3,8 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31;
-using P31.CylaRio;
+using Prime31;
+using Prime31.CylaRio;
 using Idreamsky;
 using Parse;
 

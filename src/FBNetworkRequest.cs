@@ -4,8 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using P31;
-using P31.CylaRio;
+using Prime31;
+using Prime31.CylaRio;
 using Parse;
 
 public class FBNetworkRequest : CMNetworkLog {

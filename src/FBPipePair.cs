@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using P31.CylaRio;
+using Prime31.CylaRio;
 
 public class FBPipePair : MonoBehaviour {
 

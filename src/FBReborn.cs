@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31.CylaRio;
+using Prime31.CylaRio;
 
 public class FBReborn : MonoBehaviour {
 

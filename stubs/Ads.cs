@@ -33,7 +33,7 @@ public class CMAdmob : MonoBehaviour {
     }
 }
 
-namespace P31.CylaRio {
+namespace Prime31.CylaRio {
     public class CMSponsorPay : MonoBehaviour {
         public string appId;
         public string securityToken;

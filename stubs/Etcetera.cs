@@ -4,7 +4,7 @@
 using System;
 using UnityEngine;
 
-namespace P31 {
+namespace Prime31 {
     public class EtceteraAndroid {
         public static void showToast(string text, bool useShortDuration) {
             Debug.Log("[toast] " + text);
