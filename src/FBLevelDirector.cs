@@ -225,11 +225,11 @@ public class FBLevelDirector : CMLevelDirector {
                 if(viewportPosition.x > lastPipeGenerationPosition + pipeGenerationInterval) {
                     lastPipeGenerationPosition += pipeGenerationInterval;
                     
-                    float pipePairX = UnityEngine.Random.Range(-1.0f, 3.5f);
-                    float pipePairY = lastPipeGenerationPosition + 5.0f;
-                    GeneratePipe(pipePairY, pipePairX);
+                    float pipePairY = UnityEngine.Random.Range(-1.0f, 3.5f);
+                    float pipePairX = lastPipeGenerationPosition + 5.0f;
+                    GeneratePipe(pipePairX, pipePairY);
                     if(FBConfig.isBirdAutoNavigationEnabled) {
-                        bird.pipePositions.Add(new Vector3(pipePairY, pipePairX, 0));
+                        bird.pipePositions.Add(new Vector3(pipePairX, pipePairY, 0));
                     }
                 }
             }
