@@ -142,17 +142,17 @@ public class FBLevelDirector : CMLevelDirector {
             }));
         }
         
-        int itemId = CalculateGrade(highestScore);
+        int grade = CalculateGrade(highestScore);
         if(FBConfig.isBirdUpgradeEnabled) {
-            ShowBadge(itemId);
+            ShowBadge(grade);
         } else {
             ShowBadge(0);
         }
         
         if(FBConfig.isBirdUpgradeEnabled) {
-            currentGrade = itemId;
-            SwitchBirdByGrade(itemId, false);
-            currentGrade = itemId;
+            currentGrade = grade;
+            SwitchBirdByGrade(grade, false);
+            currentGrade = grade;
         } else {
             bird.SwitchBird(FBConfig.defaultBirdId, false);
         }
