@@ -345,9 +345,7 @@ public class FBLevelDirector : CMLevelDirector {
                     FBNetworkRequest.instance.LogPurchase("idreamsky:" + FBConfig.idreamskyRebornPurchasePid, FBConfig.idreamskyRebornPurchaseAmount);
                     DidPurchaseReborn();
                 } else {
-                    string toast = string.Empty;
-                    toast = "Purchase failed.";
-                    CMUtil.ShowToast(toast);
+                    CMUtil.ShowToast("Purchase failed.");
                 }
             }));
         }
