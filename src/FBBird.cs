@@ -91,8 +91,7 @@ public class FBBird : CMSprite {
                     rotationSpeed = 8;
                 }
 
-                var q = transform.rotation;
-                transform.rotation = Quaternion.Lerp(q, toRotation, Time.deltaTime * rotationSpeed);
+                transform.rotation = Quaternion.Lerp(transform.rotation, toRotation, Time.deltaTime * rotationSpeed);
             }
 
             // Max height
